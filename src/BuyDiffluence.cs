@@ -279,7 +279,8 @@ namespace com.ralvatec
 				"&p8_Url=" + HttpUtility.UrlEncode(p8_Url, Encoding.GetEncoding("gb2312")) +
 				"&pa0_Mode=" + pa0_Mode +
 				"&pa1_Mode=" + pa1_Mode +
-				"&pa2_Mode=" + pa2_Mode;
+				"&pa2_Mode=" + pa2_Mode +
+				"&pc_MinAmount=" + pc_MinAmount;
 
 			sbNew += "&hmac=" + Digest.HmacSign(sbOld, keyValue);
 

@@ -19,13 +19,19 @@ namespace com.ralvatec.Tests
 
         public StandIn()
         {
+            int port = FreePort();
+            new Gateway(new Dictionary<string, string> { [Mer] = Key }).Start(port);
+            Url = "http://127.0.0.1:" + port;
+            Environment.SetEnvironmentVariable("RALVATEC_GATEWAY", Url);
+        }
+
+        public static int FreePort()
+        {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            new Gateway(new Dictionary<string, string> { [Mer] = Key }).Start(port);
-            Url = "http://127.0.0.1:" + port;
-            Environment.SetEnvironmentVariable("RALVATEC_GATEWAY", Url);
+            return port;
         }
 
         // What a buyer's browser does with a link or a form: brings its fields to the gateway.
@@ -191,11 +197,7 @@ namespace com.ralvatec.Tests
         public void SendRequest_ThrowsOnAFailedReplyOrAnUnreachableGateway()
         {
             Assert.ThrowsAny<HttpRequestException>(() => BuyDiffluence.SvaTransfer(Mer, Key, "E-1", "not-a-number", "a", "b"));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int closed = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Environment.SetEnvironmentVariable("RALVATEC_GATEWAY", "http://127.0.0.1:" + closed);
+            Environment.SetEnvironmentVariable("RALVATEC_GATEWAY", "http://127.0.0.1:" + StandIn.FreePort());
             try
             {
                 Assert.ThrowsAny<HttpRequestException>(() => BuyDiffluence.QueryBalance(Mer, Key, "a"));

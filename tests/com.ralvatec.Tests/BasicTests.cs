@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using Xunit;
 
 namespace com.ralvatec.Tests
@@ -38,7 +37,7 @@ namespace com.ralvatec.Tests
             {
                 ErrLog.Write("第一条");
                 ErrLog.Write("second");
-                string[] lines = File.ReadAllLines(path, Encoding.GetEncoding("gb2312"));
+                string[] lines = File.ReadAllLines(path, Sign.Gb2312);
                 Assert.Equal(4, lines.Length);
                 Assert.True(DateTime.TryParse(lines[0], out _));
                 Assert.Equal("第一条", lines[1]);

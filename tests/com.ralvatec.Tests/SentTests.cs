@@ -43,7 +43,7 @@ namespace com.ralvatec.Tests
                 return client.GetStringAsync(uri).Result;
             var content = new ByteArrayContent(Sign.Gb2312.GetBytes(formFields));
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-            return Sign.Gb2312.GetString(client.PostAsync(uri, content).Result.Content.ReadAsByteArrayAsync().Result);
+            return client.PostAsync(uri, content).Result.Content.ReadAsStringAsync().Result;
         }
     }
 
@@ -115,7 +115,7 @@ namespace com.ralvatec.Tests
 
             string detail = BuyDiffluence.QueryDetail(Mer, Key, "商户乙", "MER", "", "2026-01-01", "2026-12-31", "", "");
             Assert.Equal("T-1,商户甲,商户乙,30.00", FormatQueryString.GetQueryString("r2_Transfer", detail));
-            Assert.Contains("T-2", HttpUtility.UrlDecode(detail, Encoding.GetEncoding("gb2312")));
+            Assert.Contains("T-2", HttpUtility.UrlDecode(detail, Sign.Gb2312));
             string settlement = BuyDiffluence.QuerySettlement(Mer, Key, "商户丙", "2026-01-01", "2026-12-31", "");
             Assert.Equal("T-2,商户乙,商户丙,7.25", FormatQueryString.GetQueryString("r2_Transfer", settlement));
         }

@@ -37,13 +37,10 @@ namespace com.ralvatec.Tests
         // What a buyer's browser does with a link or a form: brings its fields to the gateway.
         public string Follow(string link, string formFields = null)
         {
+            if (formFields != null)
+                return HttpUtils.SendRequest(link, formFields);
             using var client = new HttpClient();
-            var uri = new Uri(new Uri(Url), new Uri(link).PathAndQuery);
-            if (formFields == null)
-                return client.GetStringAsync(uri).Result;
-            var content = new ByteArrayContent(Sign.Gb2312.GetBytes(formFields));
-            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-            return client.PostAsync(uri, content).Result.Content.ReadAsStringAsync().Result;
+            return client.GetStringAsync(new Uri(new Uri(Url), new Uri(link).PathAndQuery)).Result;
         }
     }
 

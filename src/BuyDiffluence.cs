@@ -168,7 +168,7 @@ namespace com.ralvatec
 		/// so it is replaced with &amp;#39; here. A null value stays null and then concatenates as
 		/// an empty attribute value.
 		/// </summary>
-		private static string AttrEncode(string value)
+		internal static string AttrEncode(string value)
 		{
 			if (value == null)
 			{

@@ -9,7 +9,7 @@ namespace com.ralvatec
     /// </summary>
     public class Ybt : FormatQueryString
     {
-        static string nodeAuthorizationURL = "http://www.ralvatec.com/app-merchant-proxy/controller.action";
+        static string nodeAuthorizationURL = "https://www.ralvatec.com/app-merchant-proxy/controller.action";
 
         /// <summary>
         /// 取消变更关系(正向)
@@ -122,24 +122,24 @@ namespace com.ralvatec
             String str = "";
 
 
-            str = str + "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>"
+            str = str + "<form name='" + BuyDiffluence.AttrEncode(formName) + "' action='" + nodeAuthorizationURL + "' method='post'>"
                      + "<input type='hidden' name='p0_Cmd' value='" + p0_Cmd + "'>"
-                     + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>"
-                     + "<input type='hidden' name='p2_Order' value='" + p2_Order + "'>"
-                     + "<input type='hidden' name='p3_Amt' value='" + p3_Amt + "'>"
-                     + "<input type='hidden' name='p3_ConAmt' value='" + p3_ConAmt + "'>"
-                     + "<input type='hidden' name='p4_Cur' value='" + p4_Cur + "'>"
-                     + "<input type='hidden' name='p8_Url' value='" + p8_Url + "'>"
-                     + "<input type='hidden' name='pa0_Mode' value='" + pa0_Mode + "'>"
-                     + "<input type='hidden' name='pb_BusNum' value='" + pb_BusNum + "'>"
-                     + "<input type='hidden' name='pb_BusName' value='" + pb_BusName + "'>"
-                     + "<input type='hidden' name='pc_Cycle' value='" + pc_Cycle + "'>"
-                     + "<input type='hidden' name='pn_Unit' value='" + pn_Unit + "'>"
-                     + "<input type='hidden' name='ps_StartTime' value='" + ps_StartTime + "'>"
-                     + "<input type='hidden' name='pt_StopTime' value='" + pt_StopTime + "'>"
-                     + "<input type='hidden' name='pv_Ver' value='" + pv_Ver + "'>"
-                     + "<input type='hidden' name='pr_Remark1' value='" + pr_Remark1 + "'>"
-                     + "<input type='hidden' name='pr_Remark2' value='" + pr_Remark2 + "'>"
+                     + "<input type='hidden' name='p1_MerId' value='" + BuyDiffluence.AttrEncode(merchantId) + "'>"
+                     + "<input type='hidden' name='p2_Order' value='" + BuyDiffluence.AttrEncode(p2_Order) + "'>"
+                     + "<input type='hidden' name='p3_Amt' value='" + BuyDiffluence.AttrEncode(p3_Amt) + "'>"
+                     + "<input type='hidden' name='p3_ConAmt' value='" + BuyDiffluence.AttrEncode(p3_ConAmt) + "'>"
+                     + "<input type='hidden' name='p4_Cur' value='" + BuyDiffluence.AttrEncode(p4_Cur) + "'>"
+                     + "<input type='hidden' name='p8_Url' value='" + BuyDiffluence.AttrEncode(p8_Url) + "'>"
+                     + "<input type='hidden' name='pa0_Mode' value='" + BuyDiffluence.AttrEncode(pa0_Mode) + "'>"
+                     + "<input type='hidden' name='pb_BusNum' value='" + BuyDiffluence.AttrEncode(pb_BusNum) + "'>"
+                     + "<input type='hidden' name='pb_BusName' value='" + BuyDiffluence.AttrEncode(pb_BusName) + "'>"
+                     + "<input type='hidden' name='pc_Cycle' value='" + BuyDiffluence.AttrEncode(pc_Cycle) + "'>"
+                     + "<input type='hidden' name='pn_Unit' value='" + BuyDiffluence.AttrEncode(pn_Unit) + "'>"
+                     + "<input type='hidden' name='ps_StartTime' value='" + BuyDiffluence.AttrEncode(ps_StartTime) + "'>"
+                     + "<input type='hidden' name='pt_StopTime' value='" + BuyDiffluence.AttrEncode(pt_StopTime) + "'>"
+                     + "<input type='hidden' name='pv_Ver' value='" + BuyDiffluence.AttrEncode(pv_Ver) + "'>"
+                     + "<input type='hidden' name='pr_Remark1' value='" + BuyDiffluence.AttrEncode(pr_Remark1) + "'>"
+                     + "<input type='hidden' name='pr_Remark2' value='" + BuyDiffluence.AttrEncode(pr_Remark2) + "'>"
                      + "<input type='hidden' name='hmac' value='" + hmac + "'>";
 
             return str;

@@ -9,13 +9,13 @@ namespace com.ralvatec {
         public static string CreateForm(string merchantId, string keyValue, string orderId, string merchantCallbackURL, string formName) {
             String p0_Cmd = "CreateYbtMobile";
             String hmac = Digest.HmacSign(p0_Cmd + merchantId + orderId + merchantCallbackURL, keyValue);
-            return "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'><input type='hidden' name='p0_Cmd' value='" + p0_Cmd + "'><input type='hidden' name='p1_MerId' value='" + merchantId + "'><input type='hidden' name='p2_Order' value='" + orderId + "'><input type='hidden' name='p8_Url' value='" + merchantCallbackURL + "'><input type='hidden' name='hmac' value='" + hmac + "'></form>";
+            return "<form name='" + BuyDiffluence.AttrEncode(formName) + "' action='" + nodeAuthorizationURL + "' method='post'><input type='hidden' name='p0_Cmd' value='" + p0_Cmd + "'><input type='hidden' name='p1_MerId' value='" + BuyDiffluence.AttrEncode(merchantId) + "'><input type='hidden' name='p2_Order' value='" + BuyDiffluence.AttrEncode(orderId) + "'><input type='hidden' name='p8_Url' value='" + BuyDiffluence.AttrEncode(merchantCallbackURL) + "'><input type='hidden' name='hmac' value='" + hmac + "'></form>";
         }
 
         public static string CreateUrl(string merchantId, string keyValue, string orderId, string merchantCallbackURL) {
             String p0_Cmd = "CreateYbtMobile";
             String hmac = Digest.HmacSign(p0_Cmd + merchantId + orderId + merchantCallbackURL, keyValue);
-            return nodeAuthorizationURL + "?p0_Cmd=" + p0_Cmd + "&p1_MerId=" + merchantId + "&p2_Order=" + orderId + "&p8_Url=" + merchantCallbackURL + "&hmac=" + hmac;
+            return nodeAuthorizationURL + "?p0_Cmd=" + p0_Cmd + "&p1_MerId=" + merchantId + "&p2_Order=" + orderId + "&p8_Url=" + HttpUtility.UrlEncode(merchantCallbackURL, Encoding.GetEncoding("gb2312")) + "&hmac=" + hmac;
         }
 
         public static YbtMobileCreateYbtMobileOrderResult CreateYbtMobile(string merchantId, string keyValue, string merchantCallbackURL, string orderId, string amount, string productId, string productDesc, string buyerTel) {

@@ -50,19 +50,20 @@ namespace com.ralvatec.Tests
         }
 
         [Fact]
-        public void YbtCreateForm_IsSigned()
+        public void YbtCreateForm_IsSigned_AndKeepsQuotesInsideAttributes()
         {
-            string[] v = { "10001", "AGR-1", "30.00", "10.00", "CNY", "http://127.0.0.1/notify", "1", "BUS-1", "月度会员", "1", "month", "2026-01-01", "2026-12-31", "1.0", "r1", "r2" };
+            string[] v = { "10001", "AGR-1", "30.00", "10.00", "CNY", "http://127.0.0.1/notify?shop='a'", "1", "BUS-1", "Tom's <月度会员>", "1", "month", "2026-01-01", "2026-12-31", "1.0", "it's", "r2" };
             string form = Ybt.CreateForm(v[0], Key, v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11], v[12], v[13], v[14], v[15], "agree");
+            Assert.StartsWith("<form name='agree' action='https://", form);
             Sign.Signed(Sign.Form(form), Key, "CustomMade", "p1_MerId p2_Order p3_Amt p3_ConAmt p4_Cur p8_Url pa0_Mode pb_BusNum pb_BusName pc_Cycle pn_Unit ps_StartTime pt_StopTime pv_Ver pr_Remark1 pr_Remark2", v);
         }
 
         [Fact]
-        public void YbtMobileFormAndUrl_AreSigned()
+        public void YbtMobileFormAndUrl_AreSigned_WithACallbackThatHasItsOwnQuery()
         {
-            string names = "p1_MerId p2_Order p8_Url";
-            Sign.Signed(Sign.Form(YbtMobile.CreateForm("10001", Key, "M-1", "http://127.0.0.1/cb", "m")), Key, "CreateYbtMobile", names, "10001", "M-1", "http://127.0.0.1/cb");
-            Sign.Signed(Sign.Link(YbtMobile.CreateUrl("10001", Key, "M-1", "http://127.0.0.1/cb")), Key, "CreateYbtMobile", names, "10001", "M-1", "http://127.0.0.1/cb");
+            string names = "p1_MerId p2_Order p8_Url", cb = "http://127.0.0.1/cb?shop='a'&b=2";
+            Sign.Signed(Sign.Form(YbtMobile.CreateForm("10001", Key, "M-1", cb, "m")), Key, "CreateYbtMobile", names, "10001", "M-1", cb);
+            Sign.Signed(Sign.Link(YbtMobile.CreateUrl("10001", Key, "M-1", cb)), Key, "CreateYbtMobile", names, "10001", "M-1", cb);
         }
     }
 }

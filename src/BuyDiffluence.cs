@@ -537,20 +537,20 @@ namespace com.ralvatec
 
 			string sbNew = "";
 
-			// The password and secret are not URL-encoded, so reserved characters in them change
-			// the sent values but not the signed ones.
+			// The password, e-mail, phone numbers and secret are URL-encoded too, so reserved
+			// characters in them reach the gateway as the values that were signed.
 			sbNew += "?p0_Cmd=RegistMerchant" +
 				"&p1_MerId=" + p1_MerId +
 				"&p2_LoginName=" + HttpUtility.UrlEncode(p2_LoginName, Encoding.GetEncoding("gb2312")) +
-				"&p3_Password=" + p3_Password +
+				"&p3_Password=" + HttpUtility.UrlEncode(p3_Password, Encoding.GetEncoding("gb2312")) +
 				"&p4_RealName=" + HttpUtility.UrlEncode(p4_RealName, Encoding.GetEncoding("gb2312")) +
 				"&p5_BriefName=" + HttpUtility.UrlEncode(p5_BriefName, Encoding.GetEncoding("gb2312"))+
-				"&p6_Email=" + p6_Email +
-				"&p7_Telphone=" + p7_Telephone +
-				"&p8_MobilePhone=" + p8_MobilePhone +
+				"&p6_Email=" + HttpUtility.UrlEncode(p6_Email, Encoding.GetEncoding("gb2312")) +
+				"&p7_Telphone=" + HttpUtility.UrlEncode(p7_Telephone, Encoding.GetEncoding("gb2312")) +
+				"&p8_MobilePhone=" + HttpUtility.UrlEncode(p8_MobilePhone, Encoding.GetEncoding("gb2312")) +
 				"&p9_Question=" + HttpUtility.UrlEncode(p9_Question, Encoding.GetEncoding("gb2312")) +
 				"&pa_Answer=" + HttpUtility.UrlEncode(pa_Answer, Encoding.GetEncoding("gb2312")) +
-				"&pb_Secret=" + pb_Secret +
+				"&pb_Secret=" + HttpUtility.UrlEncode(pb_Secret, Encoding.GetEncoding("gb2312")) +
 				"&pc_MinAmount=" + pc_MinAmount;
 			sbNew += "&hmac=" + Digest.HmacSign(sbOld, keyValue);
 

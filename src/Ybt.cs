@@ -43,8 +43,8 @@ namespace com.ralvatec
                     + "&p1_MerId=" + merchantId
                     + "&pb_BargainNum=" + bargainNum
                     + "&pv_Ver=" + pv_Ver
-                    + "&pr_Remark1=" + pr_Remark1
-                    + "&pr_Remark2=" + pr_Remark2
+                    + "&pr_Remark1=" + HttpUtility.UrlEncode(pr_Remark1, Encoding.GetEncoding("gb2312"))
+                    + "&pr_Remark2=" + HttpUtility.UrlEncode(pr_Remark2, Encoding.GetEncoding("gb2312"))
                     + "&hmac=" + hmac;
 
             String r = HttpUtils.SendRequest(nodeAuthorizationURL, url);
@@ -178,8 +178,8 @@ namespace com.ralvatec
                     + "&p1_MerId=" + merchantId
                     + "&pb_BargainNum=" + bargainNum
                     + "&pv_Ver=" + pv_Ver
-                    + "&pr_Remark1=" + pr_Remark1
-                    + "&pr_Remark2=" + pr_Remark2
+                    + "&pr_Remark1=" + HttpUtility.UrlEncode(pr_Remark1, Encoding.GetEncoding("gb2312"))
+                    + "&pr_Remark2=" + HttpUtility.UrlEncode(pr_Remark2, Encoding.GetEncoding("gb2312"))
                     + "&hmac=" + hmac;
 
             String r = HttpUtils.SendRequest(nodeAuthorizationURL, url);

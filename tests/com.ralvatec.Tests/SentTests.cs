@@ -144,7 +144,7 @@ namespace com.ralvatec.Tests
         [Fact]
         public void RegistMerchant_ReturnsANewMerchantId()
         {
-            var regist = BuyDiffluence.RegistMerchant(Mer, Key, "新商户", "pass", "王五", "王记", "w@example.com", "0755-1", "13800000000", "问题", "答案", "secret", "10.00");
+            var regist = BuyDiffluence.RegistMerchant(Mer, Key, "新商户", "p&ss=1+2", "王五", "王记", "w+1@example.com", "+86-755-1", "+8613800000000", "问题", "答案", "s#cret 1", "10.00");
             Assert.Equal("1", regist.R1_Code);
             Assert.NotEqual("", regist.R2_MerId);
         }
@@ -159,14 +159,14 @@ namespace com.ralvatec.Tests
                 post.Append(name).Append('=').Append(HttpUtility.UrlEncode(fields[name], Sign.Gb2312)).Append('&');
             string bargainNum = FormatQueryString.GetQueryString("rb_BargainNum", gateway.Follow(Regex.Match(form, "action='([^']*)'").Groups[1].Value, post.ToString()));
 
-            var status = Ybt.QueryBargainStatus(Mer, Key, bargainNum, "1.0", "", "");
+            var status = Ybt.QueryBargainStatus(Mer, Key, bargainNum, "1.0", "备注 a&b=c", "");
             Assert.Equal("1", status.ReturnCode);
             Assert.Equal("BUS-1", status.ReturnBusNum);
             Assert.Equal("月度会员", status.ReturnBusName);
             Assert.Equal(bargainNum, status.ReturnBargainNum);
             Assert.Equal("ACTIVE", status.ReturnBargainNumStatus);
 
-            var cancelled = Ybt.CancelOperation(Mer, Key, bargainNum, "1.0", "", "");
+            var cancelled = Ybt.CancelOperation(Mer, Key, bargainNum, "1.0", "", "退订 1+1");
             Assert.Equal("1", cancelled.ReturnCode);
             Assert.Equal("CANCELLED", cancelled.ReturnBargainNumStatus);
             Assert.Equal("CANCELLED", Ybt.QueryBargainStatus(Mer, Key, bargainNum, "1.0", "", "").ReturnBargainNumStatus);

@@ -20,7 +20,7 @@ namespace com.ralvatec
 
             for (int i = 0; i < paras.Length; i++)
             {
-                if (paras[i].IndexOf(strParaName) == 0)
+                if (paras[i].IndexOf(strParaName + "=") == 0)
                 {
                     return HttpUtility.UrlDecode(paras[i].Split(new char[] { '=' })[1], Encoding.GetEncoding("gb2312"));
                 }

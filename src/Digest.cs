@@ -32,12 +32,12 @@ namespace com.ralvatec
 
             for (int i = keyb.Length; i < 64; i++)
             {
-                ipad[i] = (byte)54;
+                ipad[i] = 0x36;
             }
 
             for (int i = keyb.Length; i < 64; i++)
             {
-                opad[i] = (byte)92;
+                opad[i] = 0x5c;
             }
 
             for (int i = 0; i < keyb.Length; i++)

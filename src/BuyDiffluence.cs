@@ -18,10 +18,10 @@ namespace com.ralvatec
 		/// one of the other endpoints below.
 		/// </summary>
 		private static string nodeAuthorizationURL = "https://www.ralvatec.com/app-airsupport/AirSupportService.action";
-		private static string nodeAuthorizationURL_1 = "https://www.ralvatec.com/selfservice/indirectRegister.action";
-		private static string nodeAuthorizationURL_2 = "https://yws.ralvatec.com/invoke/command.action";
-		private static string nodeAuthorizationURL_3 = "https://www.ralvatec.com/app-merchant-proxy/controller.action";
-		private static string nodeAuthorizationURL_4 = "https://www.ralvatec.com/app-merchant-proxy/cash.action";
+		private static string indirectRegisterURL = "https://www.ralvatec.com/selfservice/indirectRegister.action";
+		private static string transferURL = "https://yws.ralvatec.com/invoke/command.action";
+		private static string indirectLoadURL = "https://www.ralvatec.com/app-merchant-proxy/controller.action";
+		private static string cashURL = "https://www.ralvatec.com/app-merchant-proxy/cash.action";
 
 		/// <summary>
 		/// Builds a signed link for the AirSupportCash command. It is only a string, so nothing is
@@ -39,7 +39,7 @@ namespace com.ralvatec
 
 			string sbNew = "";
 
-			sbNew += nodeAuthorizationURL_4 + "?p0_Cmd=AirSupportCash" +
+			sbNew += cashURL + "?p0_Cmd=AirSupportCash" +
 				"&p1_MerId=" + p1_MerId +
 				"&p3_Amt=" + p3_Amt +
 				"&p4_Cur=" + p4_Cur +
@@ -249,7 +249,7 @@ namespace com.ralvatec
 
 			string sbNew = "";
 
-			sbNew += nodeAuthorizationURL_3 + "?p0_Cmd=IndirectLoad" +
+			sbNew += indirectLoadURL + "?p0_Cmd=IndirectLoad" +
 				"&p1_MerId=" + p1_MerId +
 				"&p2_Order=" + p2_Order +
 				"&p3_Amt=" + p3_Amt +
@@ -273,7 +273,7 @@ namespace com.ralvatec
 
 			string sbNew = "";
 
-			sbNew += nodeAuthorizationURL_1 + "?p0_Cmd=IndirectRegister" +
+			sbNew += indirectRegisterURL + "?p0_Cmd=IndirectRegister" +
 				"&p1_MerId=" + p1_MerId +
 				"&p2_RemoteLoginName=" + HttpUtility.UrlEncode(p2_RemoteLoginName, Encoding.GetEncoding("gb2312")) +
 				"&p8_Url=" + HttpUtility.UrlEncode(p8_Url, Encoding.GetEncoding("gb2312")) +
@@ -668,7 +668,7 @@ namespace com.ralvatec
 			sbNew += "&hmac=" + Digest.HmacSign(sbOld, keyValue);
 
 			// Transfers go to a separate command endpoint, not the main one.
-			String sContent = HttpUtils.SendRequest(nodeAuthorizationURL_2, sbNew);
+			String sContent = HttpUtils.SendRequest(transferURL, sbNew);
 
 			String r0_Cmd = FormatQueryString.GetQueryString("r0_Cmd", sContent);
 			String r1_Code = FormatQueryString.GetQueryString("r1_Code", sContent);

@@ -376,10 +376,7 @@ namespace com.ralvatec
 
 			sbNew += "&hmac=" + Digest.HmacSign(sbOld, keyValue);
 
-			String sContent = HttpUtils.SendRequest(nodeAuthorizationURL, sbNew);
-			{
-				return sContent;
-			}
+			return HttpUtils.SendRequest(nodeAuthorizationURL, sbNew);
 			
 
 
@@ -449,10 +446,7 @@ namespace com.ralvatec
 
 			sbNew += "&hmac=" + Digest.HmacSign(sbOld, keyValue);
 
-			String sContent = HttpUtils.SendRequest(nodeAuthorizationURL, sbNew);
-			{
-				return sContent;
-			}
+			return HttpUtils.SendRequest(nodeAuthorizationURL, sbNew);
 		}
 
 
@@ -656,10 +650,8 @@ namespace com.ralvatec
 			string sbNew = "";
 
 
-			// Plain assignment, unlike the += in the other methods. It is equivalent here only
-			// because sbNew is still empty.
-			sbNew = "?p0_Cmd=SvaTransfer";
-			sbNew += "&p1_MerId=" + p1_MerId +
+			sbNew += "?p0_Cmd=SvaTransfer" +
+				"&p1_MerId=" + p1_MerId +
 				"&p2_Order=" + p2_Order +
 				"&p3_Amt=" + p3_Amt +
 				"&p4_TargetName=" + HttpUtility.UrlEncode(p4_TargetName, Encoding.GetEncoding("gb2312")) +

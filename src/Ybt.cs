@@ -28,18 +28,14 @@ namespace com.ralvatec
          String pr_Remark2)
         {
             String p0_Cmd = "CancelOperation";
-            String str = "";
-            String hmac = "";
-            String url = "";
-            hmac = Digest.HmacSign(str
-                        + p0_Cmd
+            String hmac = Digest.HmacSign(p0_Cmd
                         + merchantId
                         + bargainNum
                         + pv_Ver
                         + pr_Remark1
                         + pr_Remark2, keyValue);
 
-            url = "p0_Cmd=" + p0_Cmd
+            String url = "p0_Cmd=" + p0_Cmd
                     + "&p1_MerId=" + merchantId
                     + "&pb_BargainNum=" + bargainNum
                     + "&pv_Ver=" + pv_Ver
@@ -119,10 +115,7 @@ namespace com.ralvatec
                         + pr_Remark1
                         + pr_Remark2, keyValue);
 
-            String str = "";
-
-
-            str = str + "<form name='" + BuyDiffluence.AttrEncode(formName) + "' action='" + nodeAuthorizationURL + "' method='post'>"
+            String str = "<form name='" + BuyDiffluence.AttrEncode(formName) + "' action='" + nodeAuthorizationURL + "' method='post'>"
                      + "<input type='hidden' name='p0_Cmd' value='" + p0_Cmd + "'>"
                      + "<input type='hidden' name='p1_MerId' value='" + BuyDiffluence.AttrEncode(merchantId) + "'>"
                      + "<input type='hidden' name='p2_Order' value='" + BuyDiffluence.AttrEncode(p2_Order) + "'>"
@@ -163,18 +156,14 @@ namespace com.ralvatec
                             String pr_Remark2)
         {
             String p0_Cmd = "BargainStatus";
-            String str = "";
-            String hmac = "";
-            String url = "";
-            hmac = Digest.HmacSign(str
-                        + p0_Cmd
+            String hmac = Digest.HmacSign(p0_Cmd
                         + merchantId
                         + bargainNum
                         + pv_Ver
                         + pr_Remark1
                         + pr_Remark2, keyValue);
 
-            url = "p0_Cmd=" + p0_Cmd
+            String url = "p0_Cmd=" + p0_Cmd
                     + "&p1_MerId=" + merchantId
                     + "&pb_BargainNum=" + bargainNum
                     + "&pv_Ver=" + pv_Ver

@@ -20,12 +20,8 @@ namespace com.ralvatec {
 
         public static YbtMobileCreateYbtMobileOrderResult CreateYbtMobile(string merchantId, string keyValue, string merchantCallbackURL, string orderId, string amount, string productId, string productDesc, string buyerTel) {
             String p0_Cmd = "CreateYbtMobileOrder";
-            String str = "";
-            String hmac = "";
-            String url = "";
-
-            hmac = Digest.HmacSign(str + p0_Cmd + merchantId + orderId + amount + productId + productDesc + merchantCallbackURL + buyerTel, keyValue);
-            url = "p0_Cmd=" + p0_Cmd + "&p1_MerId=" + merchantId + "&p2_Order=" + orderId + "&p3_Amt=" + amount + "&p5_Pid=" + HttpUtility.UrlEncode(productId, Encoding.GetEncoding("gb2312")) + "&p7_Pdesc=" + HttpUtility.UrlEncode(productDesc, Encoding.GetEncoding("gb2312")) + "&p8_Url=" + HttpUtility.UrlEncode(merchantCallbackURL, Encoding.GetEncoding("gb2312")) + "&pe_BuyerTel=" + buyerTel + "&hmac=" + hmac;
+            String hmac = Digest.HmacSign(p0_Cmd + merchantId + orderId + amount + productId + productDesc + merchantCallbackURL + buyerTel, keyValue);
+            String url = "p0_Cmd=" + p0_Cmd + "&p1_MerId=" + merchantId + "&p2_Order=" + orderId + "&p3_Amt=" + amount + "&p5_Pid=" + HttpUtility.UrlEncode(productId, Encoding.GetEncoding("gb2312")) + "&p7_Pdesc=" + HttpUtility.UrlEncode(productDesc, Encoding.GetEncoding("gb2312")) + "&p8_Url=" + HttpUtility.UrlEncode(merchantCallbackURL, Encoding.GetEncoding("gb2312")) + "&pe_BuyerTel=" + buyerTel + "&hmac=" + hmac;
             String r = HttpUtils.SendRequest(nodeAuthorizationURL, url);
             String r1_Code = GetQueryString("r1_Code", r);
             String r2_TrxId = GetQueryString("r2_TrxId", r);

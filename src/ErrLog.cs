@@ -16,7 +16,7 @@ namespace com.ralvatec
         {
             // Logging is opt-in: nothing is written unless the file already exists. Any write
             // failure is swallowed, so callers never see an exception.
-            if (System.IO.File.Exists(logFilePath))
+            if (File.Exists(logFilePath))
             {
                 try
                 {
@@ -28,7 +28,7 @@ namespace com.ralvatec
                     sw.Flush();
                     sw.Close();
 		}
-                catch { };
+                catch { }
 
             }
 

@@ -14,8 +14,6 @@ namespace com.ralvatec
         {
             byte[] ipad = new byte[64];
             byte[] opad = new byte[64];
-            byte[] k_ipad;
-            byte[] k_opad;
             byte[] keyb;
             byte[] value;
             byte[] dg;
